@@ -1,0 +1,698 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Windows.Controls;
+using BraveRix.Model;
+using WpfBleApp.Ble;
+using System.Diagnostics;
+
+namespace QuaviNia
+{
+    public class CTPortHelper
+    {
+        /// <summary>
+        /// 将一帧数据加上校验码
+        /// </summary>
+        /// <param name="data"></param>
+        /// <returns></returns>
+        private static byte[] GetFrameWithChecksum(byte[] data)
+        {
+            byte checksum = CalculateChecksum(data);
+            // The checksum is appended as one extra trailing byte; the caller's array is left
+            // unchanged.
+            byte[] frameWithChecksum = new byte[data.Length + 1];
+            Array.Copy(data, frameWithChecksum, data.Length);
+            frameWithChecksum[frameWithChecksum.Length - 1] = checksum;
+
+            return frameWithChecksum;
+        }
+        /// <summary>
+        /// 计算校验码
+        /// </summary>
+        /// <param name="data"></param>
+        /// <returns></returns>
+        private static byte CalculateChecksum(byte[] data)
+        {
+            int sum = 0;
+            foreach (byte b in data)
+            {
+                sum += b;
+            }
+            // Two's-complement of the byte sum, so all frame bytes plus the checksum add to zero
+            // modulo 256. Example: 0A FF 02 22 sums to 0x12D, low byte 0x2D, checksum 0xD3.
+            byte checksum = (byte)(~sum + 1);
+            return checksum;
+        }
+        /// <summary>
+        /// 获取当前时间的字节数组
+        /// </summary>
+        /// <returns></returns>
+        public static byte[] GetBytesFromDateTime()
+        {
+            long unixTimestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            return BitConverter.GetBytes(unixTimestamp);
+        }
+        /// <summary>
+        /// 设置设备时间
+        /// </summary>
+        /// <param name="serialPort"></param>
+        public static string SetDeviceTime(SerialPortHelper serialPort)
+        {
+            string version = "";
+            try
+            {
+                byte head = 0x0A; // 帧头
+                byte addr = 0xFF; // ADDR
+                byte len = 0x08; // LEN
+                byte cmd = 0x20; // CMD
+                DateTime now = DateTime.Now;
+                // Year is sent as one byte offset from 2000, so 2024 goes out as 24; years past
+                // 2255 would wrap.
+                int year = now.Year - 2000;
+                byte month = (byte)now.Month;
+                byte day = (byte)now.Day;
+                byte hour = (byte)now.Hour;
+                byte minute = (byte)now.Minute;
+                byte second = (byte)now.Second;
+                byte[] timeData = { (byte)year, month, day, hour, minute, second };
+                // 创建命令帧字节数组
+                byte[] commandFrame = new byte[10];
+                commandFrame[0] = head;
+                commandFrame[1] = addr;
+                commandFrame[2] = len;
+                commandFrame[3] = cmd;
+
+                // 将时间数据复制到命令帧中
+                Array.Copy(timeData, 0, commandFrame, 4, timeData.Length);
+
+                byte[] fullFrame = GetFrameWithChecksum(commandFrame);
+                byte[] result = serialPort.Send(fullFrame, fullFrame.Length);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return version;
+        }
+        /// <summary>
+        /// 获取设备固件版本
+        /// </summary>
+        /// <param name="serialPort"></param>
+        /// <returns></returns>
+        public static string GetVersion(SerialPortHelper serialPort)
+        {
+            string version = "";
+            try
+            {
+                byte[] fullFrame = GetFrameWithChecksum(VersioncommandFrame);
+                // The expected reply length doubles as validation; any other length leaves the
+                // version empty rather than throwing.
+                byte[] result = serialPort.Send(fullFrame, 7);
+
+                if (result.Length == 7)
+                {
+                    // Bytes 4 and 5 of the seven-byte reply are major and minor, e.g. 01 03 gives
+                    // "V 1.3".
+                    version = "V " + result[4].ToString() + "." + result[5].ToString();
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return version;
+        }
+
+        private byte[] ResetcommandFrame = { 0x0A, 0xFF, 0x02, 0x21 };
+        public static byte[] VersioncommandFrame = { 0x0A, 0xFF, 0x02, 0x22 };
+        public static byte[] TimeCommandFrame = { 0x0A, 0xFF, 0x08, 0x20, 0x20 };
+        /// <summary>
+        /// 获取电池电量
+        /// </summary>
+        /// <param name="serialPort"></param>
+        /// <returns></returns>
+        public static string GetBatteryLevel(SerialPortHelper serialPort)
+        {
+            string battery = "";
+            try
+            {
+                byte[] fullFrame = GetFrameWithChecksum(GetBatteryLevelCommandFrame);
+                byte[] result = serialPort.Send(fullFrame, 6);
+
+                if (result.Length == 6)
+                {
+                    battery = result[4].ToString() + "%";
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return battery;
+        }
+        /// <summary>
+        /// 获取设备记录数量
+        /// </summary>
+        /// <param name="serialPort"></param>
+        /// <returns></returns>
+        public static string GetRecordCount(SerialPortHelper serialPort)
+        {
+            string result1 = "";
+            try
+            {
+                byte[] fullFrame = GetFrameWithChecksum(GetRecordCountCommandFrame);
+                byte[] result = serialPort.Send(fullFrame, 9);
+                if (result.Length == 9)
+                {
+                    byte[] resultValues = new byte[4];
+                    Array.Copy(result, 4, resultValues, 0, 4);
+                    // Bytes 4..7 hold the count most significant first, e.g. 00 00 01 2C gives
+                    // 300.
+                    result1 = ConvertBytesToIntBigEndian(resultValues).ToString();
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return result1;
+        }
+        /// <summary>
+        /// 清除设备记录数量
+        /// </summary>
+        /// <param name="serialPort"></param>
+        /// <returns></returns>
+        public static string ClearRecord(SerialPortHelper serialPort)
+        {
+            string result = "";
+            try
+            {
+                byte[] fullFrame = GetFrameWithChecksum(ClearCommandFrame);
+                // Zero expected bytes: the clear command is sent without reading a reply.
+                byte[] result1 = serialPort.Send(fullFrame, 0);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return result;
+        }
+        /// <summary>
+        /// 获取标签卡ID
+        /// </summary>
+        /// <param name="serialPort"></param>
+        /// <returns></returns>
+        public static ReadTagInfo GetCardId(SerialPortHelper serialPort)
+        {
+            ReadTagInfo readTagInfo = null;
+            try
+            {
+                byte[] fullFrame = GetFrameWithChecksum(GetCardIdCommandFrame);
+                byte[] result = serialPort.Send(fullFrame, 25);
+                //检查响应是否有效
+                if (result.Length == 25)
+                {
+                    string type = parseHexTypeWithData(result[2]);
+                    
+                    var reuslt1 = new byte[20];
+                    Array.Copy(result, 5, reuslt1, 0, 20);
+                    string hexString = BitConverter.ToString(reuslt1).Replace("-", "").ToLower();
+                    readTagInfo = GetTagID(hexString);
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return readTagInfo;
+        }
+        /// <summary>
+        /// 获取设备id
+        /// </summary>
+        /// <param name="serialPort"></param>
+        /// <returns></returns>
+        public static string GetDeviceId(SerialPortHelper serialPort)
+        {
+            string result1 = "";
+            return result1;
+        }
+        /// <summary>
+        /// 将4个字节组成的字节数组转为整数(大端模式)
+        /// </summary>
+        /// <param name="bytes"></param>
+        /// <returns></returns>
+        private static int ConvertBytesToIntBigEndian(byte[] bytes)
+        {
+            if (bytes.Length != 4)
+                throw new ArgumentException("字节数组长度必须为4");
+            // A first byte of 0x80 or above yields a negative int.
+            return (bytes[0] << 24) | (bytes[1] << 16) | (bytes[2] << 8) | bytes[3];
+        }
+        /// <summary>
+        /// 解析16进制数据类型
+        /// </summary>
+        /// <param name="hexString"></param>
+        /// <returns></returns>
+        private static string parseHexTypeWithData(byte type)
+        {
+            var typeHex = "none";
+            switch (type)
+            {
+                case 0x00:
+                    typeHex = "FDXB";
+                    break;
+                case 0x01:
+                    typeHex = "HDX";
+                    break;
+                case 0x02:
+                    typeHex = "FDXA";
+                    break;
+                case 0x06:
+                    typeHex = "Fever Check";
+                    break;
+                default:
+                    break;
+            }
+
+            return typeHex;
+        }
+        /// <summary>
+        /// 解析从数字数组方法中获取温度数据
+        /// </summary>
+        /// <param name="hexString"></param>
+        /// <returns></returns>
+        public static ReadTagInfo GetTagID(string hexString)
+        {
+            ReadTagInfo readTagInfo = new ReadTagInfo();
+            string[] tagInfo = new string[3];
+            // 将传入的十六进制字符串转换为十进制数字数组
+            List<int> decimalArray = HexStringToDecimalArray(hexString);
+
+            tagInfo[0] = ParseHexTypeWithData(decimalArray[2]);
+            Debug.WriteLine("type is: " + ParseHexTypeWithData(decimalArray[2]));
+            readTagInfo.TagType = tagInfo[0];
+
+            string countryHex = "";
+            // Bytes 3..4 are the big-endian country code, padded to three digits, e.g. 0x0384
+            // gives "900".
+            for (int i = 3; i < 5; i++)
+            {
+                string hex = decimalArray[i].ToString("x2");
+                countryHex += hex;
+            }
+            int countryLong = Convert.ToInt32(countryHex, 16);
+            string countryCode = countryLong.ToString().PadLeft(3, '0');
+            Debug.WriteLine("countryCode is: " + countryCode);
+            tagInfo[1] = countryCode.ToString();
+            readTagInfo.CountryCode = tagInfo[1];
+
+            string idHex = "";
+            // Bytes 5..9 form a 40-bit big-endian ID, padded to ten digits; it fits a long.
+            for (int i = 5; i < 10; i++)
+            {
+                string hex = decimalArray[i].ToString("x2");
+                idHex += hex;
+            }
+            long idLong = Convert.ToInt64(idHex, 16);
+            var id = idLong.ToString().PadLeft(10, '0');
+            Debug.WriteLine("deviceId is: " + countryLong.ToString() + id);
+            tagInfo[2] = id.ToString();
+            readTagInfo.Id = tagInfo[2];
+
+            #region 温度
+            string temperatureHex = "";
+            for (int i = 10; i < 12; i++)
+            {
+                string hex = decimalArray[i].ToString("x2");
+                temperatureHex += hex;
+            }
+            // The raw two-byte value is kept unscaled as the temperature text.
+            int temperatureLong = Convert.ToInt32(temperatureHex, 16);
+            readTagInfo.Temperature = temperatureLong.ToString();
+            #endregion
+
+            #region 时间
+            string timeHex = "";
+            for (int i = 12; i < 16; i++)
+            {
+                string hex = decimalArray[i].ToString("x2");
+                timeHex += hex;
+            }
+            long timestamp = Convert.ToInt64(timeHex, 16);
+            // The DateTime of a UTC offset, so the displayed time is UTC, not local.
+            DateTime localdatetime = DateTimeOffset.FromUnixTimeSeconds(timestamp).DateTime;
+            readTagInfo.Time = localdatetime.ToString("yyyy-MM-dd HH:mm:ss");
+            #endregion
+            return readTagInfo;
+        }
+        /// <summary>
+        /// 解析16进制数据类型
+        /// </summary>
+        /// <param name="hexString"></param>
+        /// <returns></returns>
+        private static string ParseHexTypeWithData(int type)
+        {
+            var typeHex = "none";
+            switch (type)
+            {
+                case 0x00:
+                    typeHex = "FDXB";
+                    break;
+                case 0x01:
+                    typeHex = "HDX";
+                    break;
+                case 0x02:
+                    typeHex = "FDXA";
+                    break;
+                case 0x06:
+                    typeHex = "Fever Check";
+                    break;
+                default:
+                    break;
+            }
+
+            return typeHex;
+        }
+        /// <summary>
+        /// 将十六进制字符串转换为十进制数字数组
+        /// </summary>
+        /// <param name="hexString"></param>
+        /// <returns></returns>
+        private static List<int> HexStringToDecimalArray(string hexString)
+        {
+            List<int> decimalList = new List<int>();
+            // Assumes an even length; an odd trailing digit makes Substring throw.
+            for (int i = 0; i < hexString.Length; i += 2)
+            {
+                // 每两个字符转换为一个十进制数字
+                string byteString = hexString.Substring(i, 2);
+                int decimalValue = Convert.ToInt32(byteString, 16);
+                decimalList.Add(decimalValue);
+            }
+
+            return decimalList;
+        }
+        /// <summary>
+        /// 将十六进制字符串转为10进制整型数据
+        /// </summary>
+        /// <param name="hex"></param>
+        /// <returns></returns>
+        private static long HexToInt(string hex)
+        {
+            long result = 0;
+            for (int i = 0, len = hex.Length; i < len; i++)
+            {
+                char ch = hex[i];
+                if (ch >= '0' && ch <= '9')
+                {
+                    // Each digit is weighted by 16 to the power of its distance from the end, e.g.
+                    // "1F" is 1*16 + 15 = 31.
+                    result += (ch - '0') * (1L << (4 * (len - 1 - i)));
+                }
+                else if (ch >= 'A' && ch <= 'F')
+                {
+                    result += (ch - 'A' + 10) * (1L << (4 * (len - 1 - i)));
+                }
+                else if (ch >= 'a' && ch <= 'f')
+                {
+                    result += (ch - 'a' + 10) * (1L << (4 * (len - 1 - i)));
+                }
+                else
+                {
+                    throw new ArgumentException("Invalid hexadecimal value");
+                }
+            }
+            return result;
+        }
+
+        #region 新模块修改
+        /// <summary>
+        /// async void: the caller cannot await it, and write failures are swallowed here.
+        /// </summary>
+        public static async void SendCommand(BleDevice ble, byte[] command)
+        {
+            try
+            {
+                byte[] fullFrame = GetFrameWithChecksum(command);
+                bool? result = await ble.Write(fullFrame);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public static string GetVersion(byte[] result)
+        {
+            string version = "";
+            try
+            {
+                if (result.Length == 7)
+                {
+                    version = "V " + result[4].ToString() + "." + result[5].ToString();
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return version;
+        }
+
+        public static string GetBatteryLevel(byte[] result)
+        {
+            string battery = "";
+            try
+            {
+                if (result.Length == 6)
+                {
+                    battery = result[4].ToString() + "%";
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return battery;
+        }
+
+        public static string GetRecordCount(byte[] result)
+        {
+            string result1 = "";
+            try
+            {
+                if (result.Length == 9)
+                {
+                    byte[] resultValues = new byte[4];
+                    Array.Copy(result, 4, resultValues, 0, 4);
+                    result1 = ConvertBytesToIntBigEndian(resultValues).ToString();
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return result1;
+        }
+
+        public static string GetDeviceId(byte[] result)
+        {
+            string result1 = "";
+            return result1;
+        }
+
+        public static ReadTagInfo GetCardId(byte[] result)
+        {
+            ReadTagInfo readTagInfo = null;
+            try
+            {
+                //检查响应是否有效
+                if (result.Length == 20)
+                {
+                    string type = parseHexTypeWithData(result[2]);
+
+                    var reuslt1 = new byte[20];
+                    Array.Copy(result, 0, reuslt1, 0, 20);
+                    string hexString = BitConverter.ToString(reuslt1).Replace("-", "").ToLower();
+                    readTagInfo = GetTagID(hexString);
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return readTagInfo;
+        }
+
+        /// <summary>
+        /// 设置设备时间
+        /// </summary>
+        /// <param name="serialPort"></param>
+        public static async void SetDeviceTime(BleDevice serialPort)
+        {
+            string version = "";
+            try
+            {
+                byte head = 0x0A; // 帧头
+                byte addr = 0xFF; // ADDR
+                byte len = 0x08; // LEN
+                byte cmd = 0x20; // CMD
+                DateTime now = DateTime.Now;
+                int year = now.Year - 2000;
+                byte month = (byte)now.Month;
+                byte day = (byte)now.Day;
+                byte hour = (byte)now.Hour;
+                byte minute = (byte)now.Minute;
+                byte second = (byte)now.Second;
+                byte[] timeData = { (byte)year, month, day, hour, minute, second };
+                // 创建命令帧字节数组
+                byte[] commandFrame = new byte[10];
+                commandFrame[0] = head;
+                commandFrame[1] = addr;
+                commandFrame[2] = len;
+                commandFrame[3] = cmd;
+
+                // 将时间数据复制到命令帧中
+                Array.Copy(timeData, 0, commandFrame, 4, timeData.Length);
+
+                byte[] fullFrame = GetFrameWithChecksum(commandFrame);
+                await serialPort.Write(fullFrame);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// 设置标签显示内容
+        /// </summary>
+        /// <param name="serialPort"></param>
+        public static void SetTagDisplay(SerialPortHelper serialPort,SettingTagsDisplay settingTagsDisplay)
+        {
+            try
+            {
+                byte head = 0x0A; // 帧头
+                byte addr = 0xFF; // ADDR
+                byte len = 26; // LEN
+                byte cmd = 81; // CMD
+
+                // 创建命令帧字节数组
+                byte[] commandFrame = new byte[7];
+                // 处理7字节数据
+                try
+                {
+                    // TagId's first three digits are the country code sent in two bytes, the rest
+                    // a number sent as five big-endian bytes; a parse failure is only logged and
+                    // leaves those bytes zero.
+                    string tagIdFirstThree = settingTagsDisplay.TagId.Substring(0, 3);
+                    int Id3 = int.Parse(tagIdFirstThree);
+                    commandFrame[0] = (byte)(Id3 >> 8);
+                    commandFrame[1] = (byte)(Id3);
+                    string tagIdLast = settingTagsDisplay.TagId.Substring(3);
+                    var tagIdLong = long.Parse(tagIdLast);
+                    for (int i = 0; i < 5; i++)
+                    {
+                        commandFrame[6 - i] = (byte)(tagIdLong & 0xFF);
+                        tagIdLong >>= 8;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("标签ID处理出错: " + ex.Message);
+                }
+
+                // Display texts are padded to 13 and 4 characters, giving 7+17 = 24 data bytes
+                // after the 4-byte header. Longer texts make the copy into the 28-byte frame
+                // throw.
+                byte[] tagText1 = Encoding.ASCII.GetBytes(settingTagsDisplay.TagText1.PadRight(13));
+                byte[] tagText2 = Encoding.ASCII.GetBytes(settingTagsDisplay.TagText2.PadRight(4));
+                byte[] messageData = new byte[tagText1.Length + tagText2.Length];
+                // 分别复制两部分到拼接数组
+                Array.Copy(tagText1, 0, messageData, 0, tagText1.Length);
+                Array.Copy(tagText2, 0, messageData, tagText1.Length, tagText2.Length);
+
+                byte[] tempData = new byte[commandFrame.Length + messageData.Length];
+                Array.Copy(commandFrame, 0, tempData, 0, commandFrame.Length);
+                Array.Copy(messageData, 0, tempData, commandFrame.Length, messageData.Length);
+
+                // 28 bytes before the checksum; the length byte 26 counts the command, 24 data
+                // bytes and checksum.
+                byte[] allDates = new byte[28];
+                allDates[0] = head;
+                allDates[1] = addr;
+                allDates[2] = len;
+                allDates[3] = cmd;
+                // 将标签数据复制到命令帧中
+                Array.Copy(tempData, 0, allDates, 4, tempData.Length);
+
+                byte[] fullFrame = GetFrameWithChecksum(allDates);
+                byte[] result = serialPort.Send(fullFrame, fullFrame.Length);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public static byte[] GetBatteryLevelCommandFrame = { 0x0A, 0xFF, 0x02, 0x25 };
+        public static byte[] GetRecordCountCommandFrame = { 0x0A, 0xFF, 0x02, 0x40 };
+        public static byte[] ClearCommandFrame = { 0x0A, 0xFF, 0x02, 0x42 };
+        public static byte[] GetCardIdCommandFrame = { 0x0A, 0xFF, 0x02, 0x90 };
+        public static byte[] GetDeviceCommandFrame = { 0x0A, 0xFF, 0x02, 0x29 };
+        public static byte[] GetDeviceRecordsCommandFrame = new byte[] { 0x0A, 0xFF, 0x7A, 0x41, 0x0B };
+        public static byte[] ClearCacheCommandFrame = { 0x0A, 0xFF, 0x02, 0x50 };
+
+        public static byte[] GetSettingRecordCMD = { 0x0A, 0xFF, 0x02, 0x52 };
+
+
+        /// <summary>
+        /// 获取设备设置信息数量
+        /// </summary>
+        /// <param name="serialPort"></param>
+        /// <returns></returns>
+        public static string GetSetCount(SerialPortHelper serialPort)
+        {
+            string result = "0";
+            try
+            {
+                byte[] fullFrame = GetFrameWithChecksum(GetSettingRecordCMD);
+                byte[] result1 = serialPort.Send(fullFrame, 6);
+                //检查响应是否有效
+                if (result1.Length == 6)
+                {
+                    // Byte 4 of the six-byte reply is the count, so it ranges 0..255; "0" is
+                    // returned on a bad length.
+                    result = result1[4].ToString();
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return result;
+        }
+        /// <summary>
+        /// 清除设备设置信息数量
+        /// </summary>
+        /// <param name="serialPort"></param>
+        /// <returns></returns>
+        public static string ClearSetCache(SerialPortHelper serialPort)
+        {
+            string result = "0";
+            try
+            {
+                byte[] fullFrame = GetFrameWithChecksum(ClearCacheCommandFrame);
+                byte[] result1 = serialPort.Send(fullFrame, 6);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            return result;
+        }
+
+
+
+        #endregion
+    }
+}
