@@ -18,6 +18,7 @@ namespace BraveRix
 
             using (var package = new ExcelPackage(new FileInfo(filePath)))
             {
+                package.Compatibility.IsWorksheets1Based = true;
                 var worksheet = package.Workbook.Worksheets[1];
                 int rowCount = worksheet.Dimension.Rows;
 

@@ -1917,6 +1917,7 @@ namespace QuaviNia
 
                 // 添加新的资源字典
                 Application.Current.Resources.MergedDictionaries.Add(dict);
+                LanguageManager.OnLanguageChanged();
 
                 // 获取新语言资源
                 UpdateLanguageUI();
