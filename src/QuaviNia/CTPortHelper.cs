@@ -233,8 +233,8 @@ namespace QuaviNia
         /// <returns></returns>
         public static string GetDeviceId(SerialPortHelper serialPort)
         {
-            string result1 = "";
-            return result1;
+            byte[] fullFrame = GetFrameWithChecksum(GetDeviceCommandFrame);
+            return GetDeviceId(serialPort.Send(fullFrame, 9));
         }
         /// <summary>
         /// 将4个字节组成的字节数组转为整数(大端模式)
@@ -497,6 +497,13 @@ namespace QuaviNia
         public static string GetDeviceId(byte[] result)
         {
             string result1 = "";
+            if (result.Length == 9)
+            {
+                byte[] resultValues = new byte[4];
+                Array.Copy(result, 4, resultValues, 0, 4);
+                // Bytes 4..7 hold the serial number most significant first, shown as ten digits.
+                result1 = ((uint)ConvertBytesToIntBigEndian(resultValues)).ToString("D10");
+            }
             return result1;
         }
 

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Win32; // 引入SaveFileDialog
 using BraveRix;
+using OfficeOpenXml;
 
 namespace QuaviNia
 {
@@ -163,8 +164,12 @@ namespace QuaviNia
         /// <returns></returns>
         private int GetDeviceCountFromExcel(string filePath)
         {
-            // 这里只是一个占位符，返回一个默认值
-            return 0;
+            // DeviceView.SaveToExcel 把数量存为自定义属性 DeviceCount
+            using (var package = new ExcelPackage(new FileInfo(filePath)))
+            {
+                int.TryParse(package.Workbook.Properties.GetCustomPropertyValue("DeviceCount")?.ToString(), out int count);
+                return count;
+            }
         }
         /// <summary>
         /// 从文本文件中获取设备数量
@@ -173,8 +178,8 @@ namespace QuaviNia
         /// <returns></returns>
         private int GetDeviceCountFromText(string filePath)
         {
-            // 这里只是一个占位符，返回一个默认值
-            return 0;
+            // DeviceView.SaveToText 每个标签写一行
+            return File.ReadLines(filePath).Count();
         }
 
         /// <summary>

@@ -139,6 +139,7 @@ namespace QuaviNia
 
 
             _deviceSetting = new BraveRix.DeviceSetting();
+            _deviceSetting.serialPort = new SerialPortHelper(device);
             btnSetTime.IsEnabled = false;
             btnRead.IsEnabled = false;
             labelStatus.Foreground = Brushes.Red;
@@ -1811,8 +1812,9 @@ namespace QuaviNia
         //设置与Debug开关
         private void btnSetting_Click(object sender, RoutedEventArgs e)
         {
+            ChangeButtonStyle(sender as Button);
 
-
+            ContentDisplay.Content = _deviceSetting;
         }
 
         private void btnDebug_Click(object sender, RoutedEventArgs e)

@@ -55,16 +55,18 @@ namespace QuaviNia
                 string line;
                 while ((line = sr.ReadLine()) != null)
                 {
-                    // Each line must hold at least six comma-separated fields; column 1 is skipped
-                    // and a short line throws IndexOutOfRangeException, aborting the whole load.
+                    // Each line must hold at least seven comma-separated fields, as SaveToText writes
+                    // them; column 1 (the country code) is skipped and a short line throws
+                    // IndexOutOfRangeException, aborting the whole load.
                     string[] parts = line.Split(',');
                     var data = new FileDataModel
                     {
                         TagType = parts[0].Trim(),
                         TagCode = parts[2].Trim(),
                         Temperature = parts[3].Trim(),
-                        DeviceSN = parts[4].Trim(),
-                        Time = DateTime.ParseExact(parts[5].Trim(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)
+                        FahrenheitTemperature = parts[4].Trim(),
+                        DeviceSN = parts[5].Trim(),
+                        Time = DateTime.Parse(parts[6].Trim())
                     };
                     dataList.Add(data);
                 }
