@@ -29,19 +29,20 @@ namespace BraveRix.Port
                 return SearchResult.None;
             }
 
+            // 长度字段未到齐时，帧长未知
             int header = Mask.Length + LenLength;
-            int length = -1;
+            int count = int.MaxValue;
             if (buffer.Count - start >= header)
             {
-                length = 0;
+                int length = 0;
                 for (int i = start + Mask.Length; i < start + header; i++)
                 {
                     length = (length << 8) | buffer[i];
                 }
+                count = header + length + (Checksum == null ? 0 : 1);
             }
 
-            int count = header + length + (Checksum == null ? 0 : 1);
-            if (length < 0 || buffer.Count - start < count)
+            if (buffer.Count - start < count)
             {
                 _waitSince = _waitSince ?? DateTime.Now;
                 if ((DateTime.Now - _waitSince.Value).TotalSeconds > TimeOut)
