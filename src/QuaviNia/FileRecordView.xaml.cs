@@ -36,6 +36,7 @@ namespace QuaviNia
         {
             // 刷新DataGrid的列标题
             fileDataGrid.Columns[0].Header = this.FindResource("fileName").ToString();
+            fileDataGrid.Columns[1].Header = this.FindResource("number").ToString();
             fileDataGrid.Columns[2].Header = this.FindResource("time").ToString();
             fileDataGrid.Columns[3].Header = this.FindResource("ftype").ToString();
             fileDataGrid.Columns[4].Header = this.FindResource("opration").ToString();

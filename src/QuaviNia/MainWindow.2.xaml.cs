@@ -439,7 +439,6 @@ namespace QuaviNia
                         _isConnected = true;
                         btnConnect.Content = this.FindResource("disconnect").ToString();
                         btnSetTime.IsEnabled = true;
-                        btnRead.IsEnabled = true;
                         BluetoothRadioButton.IsEnabled = false;
                         SerialPortRadioButton.IsEnabled = false;
                         //--------------读取HT机器工作参数--------》
