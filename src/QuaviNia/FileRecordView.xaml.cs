@@ -234,17 +234,21 @@ namespace QuaviNia
                     }
                 }
             }
-            catch (UnauthorizedAccessException)
+            catch (UnauthorizedAccessException ex)
             {
+                MessageBox.Show($"删除文件时出错: {ex.Message}", "错误", MessageBoxButton.OK, MessageBoxImage.Error);
             }
-            catch (PathTooLongException)
+            catch (PathTooLongException ex)
             {
+                MessageBox.Show($"删除文件时出错: {ex.Message}", "错误", MessageBoxButton.OK, MessageBoxImage.Error);
             }
-            catch (IOException)
+            catch (IOException ex)
             {
+                MessageBox.Show($"删除文件时出错: {ex.Message}", "错误", MessageBoxButton.OK, MessageBoxImage.Error);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show($"删除文件时出错: {ex.Message}", "错误", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
     }

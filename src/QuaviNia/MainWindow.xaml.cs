@@ -55,10 +55,12 @@ namespace QuaviNia
                 string line;
                 while ((line = sr.ReadLine()) != null)
                 {
-                    // Each line must hold at least seven comma-separated fields, as SaveToText writes
-                    // them; column 1 (the country code) is skipped and a short line throws
-                    // IndexOutOfRangeException, aborting the whole load.
+                    // Each line holds seven comma-separated fields, as SaveToText writes them;
+                    // column 1 (the country code) is skipped, and a blank or shorter line is passed
+                    // over.
                     string[] parts = line.Split(',');
+                    if (parts.Length < 7)
+                        continue;
                     var data = new FileDataModel
                     {
                         TagType = parts[0].Trim(),
@@ -82,7 +84,8 @@ namespace QuaviNia
             {
                 // 获取第一个工作表
                 var worksheet = package.Workbook.Worksheets.FirstOrDefault();
-                if (worksheet == null)
+                // 空工作表没有 Dimension
+                if (worksheet == null || worksheet.Dimension == null)
                     return dataList;
                 // 获取行数
                 int rowCount = worksheet.Dimension.Rows;
