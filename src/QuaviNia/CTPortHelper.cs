@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Controls;
 using BraveRix.Model;
 using WpfBleApp.Ble;
@@ -427,17 +428,19 @@ namespace QuaviNia
 
         #region 新模块修改
         /// <summary>
-        /// async void: the caller cannot await it, and write failures are swallowed here.
+        /// Adds the checksum and writes the frame; true when the write succeeded, false when it
+        /// failed or threw.
         /// </summary>
-        public static async void SendCommand(BleDevice ble, byte[] command)
+        public static async Task<bool> SendCommand(BleDevice ble, byte[] command)
         {
             try
             {
                 byte[] fullFrame = GetFrameWithChecksum(command);
-                bool? result = await ble.Write(fullFrame);
+                return await ble.Write(fullFrame);
             }
             catch (Exception)
             {
+                return false;
             }
         }
 
@@ -589,8 +592,8 @@ namespace QuaviNia
                 try
                 {
                     // TagId's first three digits are the country code sent in two bytes, the rest
-                    // a number sent as five big-endian bytes; a parse failure is only logged and
-                    // leaves those bytes zero.
+                    // a number sent as five big-endian bytes; a parse failure is logged and thrown
+                    // on, so no frame is sent.
                     string tagIdFirstThree = settingTagsDisplay.TagId.Substring(0, 3);
                     int Id3 = int.Parse(tagIdFirstThree);
                     commandFrame[0] = (byte)(Id3 >> 8);
@@ -606,13 +609,13 @@ namespace QuaviNia
                 catch (Exception ex)
                 {
                     Console.WriteLine("标签ID处理出错: " + ex.Message);
+                    throw;
                 }
 
-                // Display texts are padded to 13 and 4 characters, giving 7+17 = 24 data bytes
-                // after the 4-byte header. Longer texts make the copy into the 28-byte frame
-                // throw.
-                byte[] tagText1 = Encoding.ASCII.GetBytes(settingTagsDisplay.TagText1.PadRight(13));
-                byte[] tagText2 = Encoding.ASCII.GetBytes(settingTagsDisplay.TagText2.PadRight(4));
+                // Display texts (null, from an empty Excel cell, counts as empty) are padded or cut
+                // to 13 and 4 characters, giving 7+17 = 24 data bytes after the 4-byte header.
+                byte[] tagText1 = Encoding.ASCII.GetBytes((settingTagsDisplay.TagText1 ?? "").PadRight(13).Substring(0, 13));
+                byte[] tagText2 = Encoding.ASCII.GetBytes((settingTagsDisplay.TagText2 ?? "").PadRight(4).Substring(0, 4));
                 byte[] messageData = new byte[tagText1.Length + tagText2.Length];
                 // 分别复制两部分到拼接数组
                 Array.Copy(tagText1, 0, messageData, 0, tagText1.Length);

@@ -699,8 +699,9 @@ namespace QuaviNia
             {
                 _dataReceivedTaskCompletionSource = new TaskCompletionSource<bool>();
                 // One record is requested per round trip, by index. The loop waits for the reply
-                // before asking for the next.
-                await SendCommand(BuildCommandPacket((uint)i, 0x01));
+                // before asking for the next, and ends when a request cannot be sent.
+                if (!await SendCommand(BuildCommandPacket((uint)i, 0x01)))
+                    break;
                 await _dataReceivedTaskCompletionSource.Task;
                 mmm = i;
             }
@@ -710,9 +711,8 @@ namespace QuaviNia
 
         List<byte> receiveData = new List<byte>();
         /// <summary>
-        /// Chunks are collected on the UI thread until exactly 22 bytes are present. The 16 bytes
-        /// from offset 5 are then parsed as one record. A total that passes 22 without equalling it
-        /// never completes.
+        /// Chunks are collected on the UI thread until at least 22 bytes are present. The 16 bytes
+        /// from offset 5 are then parsed as one record, and the rest of the buffer is dropped.
         /// </summary>
         private void BleDevice_CharacteristicValueRecevied(GattCharacteristic sender, byte[] args)
         {
@@ -720,7 +720,7 @@ namespace QuaviNia
             this.Dispatcher.Invoke(() =>
             {
                 receiveData.AddRange(args);
-                if (receiveData.Count == 22)
+                if (receiveData.Count >= 22)
                 {
                     byte[] result = new byte[16];
                     Array.Copy(receiveData.ToArray(), 5, result, 0, 16);
@@ -906,8 +906,8 @@ namespace QuaviNia
             Console.WriteLine("开始监听数据队列...");
             while (!cancellationToken.IsCancellationRequested)
             {
-                // Parsing happens inside the lock, so AddData blocks until the synchronous part of
-                // ParseQueueList returns.
+                // Parsing happens inside the lock and is waited for, awaits included, so AddData
+                // and the next parse wait until ParseQueueList has finished.
                 lock (queueLock)
                 {
                     if (dataQueue.Count > 0)
@@ -916,7 +916,7 @@ namespace QuaviNia
                         Console.WriteLine("2.-------当前队列内容: " + BitConverter.ToString(dataQueue.ToArray()).Replace("-", " "));
                     }
 
-                    ParseQueueList();
+                    ParseQueueList().GetAwaiter().GetResult();
                 }
 
                 // At most one chunk is parsed every 100 ms, so bursts wait in dataListQueue.
@@ -939,7 +939,7 @@ namespace QuaviNia
         /// <summary>
         /// 解析Queue中的数据，解析完毕的将移除queue
         /// </summary>
-        private async void ParseQueueList()
+        private async Task ParseQueueList()
         {
             if (dataListQueue.Count == 0) { return; }
 
@@ -950,19 +950,27 @@ namespace QuaviNia
             int length = data.Count;
             int msgType = data[0];
             Console.WriteLine(DateTime.Now.ToString() + "==========BufferHexList-->" + WpfBleApp.Utils.Extensions.hexDataToString(data));
-            // 0x80 means the device is ready. Older BLE devices get the battery command and newer
-            // ones get the serial-number request.
+            // 0x80 means the device is ready. Older BLE devices get the battery command; newer
+            // ones, and a device on the serial port (flag 1), get the serial-number request.
             if (msgType == 0x80)
             {
                 Console.WriteLine("设备连接准备就绪，读取电量数据");
-                if (bleDevice.HtVarIsOldDevice)
+                if (flag == 0 && bleDevice.HtVarIsOldDevice)
                 {
                     await SendCommand(CTPortHelper.GetBatteryLevelCommandFrame);
                 }
                 else
                 {
                     List<int> sendData = new List<int> { HEAD, Addr, 0x02, ReadDeviceSN, 0 }.checkSum();
-                    await this.SendCommand(sendData.Select(b => (byte)b).ToArray());
+                    if (flag == 0)
+                    {
+                        await this.SendCommand(sendData.Select(b => (byte)b).ToArray());
+                    }
+                    else
+                    {
+                        byte[] tempbyte = sendData.Select(b => (byte)b).ToArray();
+                        device.Comm.Write(tempbyte, 0, tempbyte.Length);
+                    }
                 }
             }
             else if (msgType == 0x8e)
@@ -1119,7 +1127,7 @@ namespace QuaviNia
                         tempStrtt = $"{WpfBleApp.Utils.Extensions.hexToInt(tempStrtt):D2}";
                         // The value is in tenths of a degree. Example: bytes 01 6D = 365 gives
                         // "36.5". A raw value of 0 is shown as "--".
-                        tempStrtt = (int.Parse(tempStrtt) * 0.1).ToString("F1");
+                        tempStrtt = (int.Parse(tempStrtt) * 0.1).ToString("F1", CultureInfo.InvariantCulture);
                         if (tempStrtt == "0.0")
                         {
                             tempStrtt = "--";
@@ -1196,7 +1204,7 @@ namespace QuaviNia
             else if (msgType == 0x88)
             {
                 ReadTagInfo tag = _ParseScanTagData(data);
-                tag.ConvertTemperature();
+                tag?.ConvertTemperature();
                 if (tag != null)
                 {
                     this.Dispatcher.Invoke(() =>
@@ -1834,10 +1842,10 @@ namespace QuaviNia
                 byte addr = 0xFF;
                 byte len = 0x1F;
                 byte cmd = 0x51;
-                // 定义各元素的长度
+                // 定义各元素的长度：文本补齐或截断为16和6个字符，空文本按空串处理
                 byte[] tagId = new byte[7],
-                      tagText1 = System.Text.Encoding.ASCII.GetBytes(settingTagsDisplay.TagText1.PadRight(16)),
-                      tagText2 = System.Text.Encoding.ASCII.GetBytes(settingTagsDisplay.TagText2.PadRight(6));
+                      tagText1 = System.Text.Encoding.ASCII.GetBytes((settingTagsDisplay.TagText1 ?? "").PadRight(16).Substring(0, 16)),
+                      tagText2 = System.Text.Encoding.ASCII.GetBytes((settingTagsDisplay.TagText2 ?? "").PadRight(6).Substring(0, 6));
                 try
                 {
                     //  设置标签ID
@@ -1858,6 +1866,7 @@ namespace QuaviNia
                 {
 
                     Console.WriteLine("标签ID处理出错: " + e.Message);
+                    throw;
                 }
                 // 组合标签文本字节数组
                 byte[] combinedtagText = new byte[tagText1.Length + tagText2.Length];

@@ -87,6 +87,11 @@ namespace QuaviNia.Tests
             byte[] expected = WithChecksum(new byte[] { 0x0A, 0xFF, 0x1A, 0x51, 0x03, 0x84, 0x00, 0x07, 0x5B, 0xCD, 0x15 }
                 .Concat(Encoding.ASCII.GetBytes("Cow 12       A1  ")).ToArray());
             Assert.Equal(expected, request);
+
+            // An empty Excel cell imports as null and is sent as blanks.
+            tag.TagText2 = null;
+            (request, _) = await Ask(29, null, helper => { CTPortHelper.SetTagDisplay(helper, tag); return 0; });
+            Assert.Equal(Encoding.ASCII.GetBytes("Cow 12           "), request.Skip(11).Take(17));
         }
 
         [Fact]
