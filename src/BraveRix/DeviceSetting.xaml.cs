@@ -47,25 +47,47 @@ namespace BraveRix
                 }
                 catch (Exception ex)
                 {
+                    MessageBox.Show("导入失败：" + ex.Message, "错误", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
             }
         }
 
         private void btnGetCount_Click(object sender, RoutedEventArgs e)
         {
-            CTPortHelper.GetSetCount(serialPort);
+            try
+            {
+                CTPortHelper.GetSetCount(serialPort);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("读取失败：" + ex.Message, "错误", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         private void btnGetStoredCount_Click(object sender, RoutedEventArgs e)
         {
-            string count = CTPortHelper.GetSetCount(serialPort);
-            tboxNum.Text = count;
+            try
+            {
+                string count = CTPortHelper.GetSetCount(serialPort);
+                tboxNum.Text = count;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("读取失败：" + ex.Message, "错误", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         private void btnClearStoredData_Click(object sender, RoutedEventArgs e)
         {
-            CTPortHelper.ClearSetCache(serialPort);
-            MessageBox.Show("已清空");
+            try
+            {
+                CTPortHelper.ClearSetCache(serialPort);
+                MessageBox.Show("已清空");
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("清空失败：" + ex.Message, "错误", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         /// <summary>
@@ -96,8 +118,9 @@ namespace BraveRix
             maskGrid.Visibility = Visibility.Visible;
 
             // The loop runs off the UI thread, so every progress or status change goes through
-            // Dispatcher.Invoke. Invoke waits until the UI has applied the change.
-            await Task.Run(() =>
+            // Dispatcher.Invoke. Invoke waits until the UI has applied the change. A write that
+            // throws ends the batch; the mask is hidden and the error shown.
+            Task writing = Task.Run(() =>
             {
                 int currentIndex = 0;
                 foreach (var tag in tags)
@@ -129,15 +152,24 @@ namespace BraveRix
                     });
                 }
             });
+            string message = "写入成功！";
+            try
+            {
+                await writing;
+            }
+            catch (Exception ex)
+            {
+                message = "写入失败：" + ex.Message;
+            }
             // 隐藏蒙版层
             maskGrid.Visibility = Visibility.Hidden;
-            MessageBox.Show("写入成功！");
+            MessageBox.Show(message);
         }
 
         /// <summary>
         /// The entry is added to the current list, or to a new one if none is bound. The write then
         /// runs in the background, and this method returns before it finishes. The message box
-        /// appears only when the write completes.
+        /// appears when the write completes or fails.
         /// </summary>
         private void btnWriteDeviceSingle_Click(object sender, RoutedEventArgs e)
         {
@@ -165,11 +197,23 @@ namespace BraveRix
                 tags.Add(newTag);
                 viewDataGrid.Items.Refresh();
 
-                // 异步写入数据到设备
+                // 异步写入数据到设备；写入出错时标记该行并提示
                 Task.Run(() =>
                 {
-                    CTPortHelper.SetTagDisplay(serialPort, newTag);
-
+                    try
+                    {
+                        CTPortHelper.SetTagDisplay(serialPort, newTag);
+                    }
+                    catch (Exception ex)
+                    {
+                        Dispatcher.Invoke(() =>
+                        {
+                            newTag.Status = "写入失败";
+                            viewDataGrid.Items.Refresh();
+                            MessageBox.Show("写入失败：" + ex.Message, "错误", MessageBoxButton.OK, MessageBoxImage.Error);
+                        });
+                        return;
+                    }
                     
                     Dispatcher.Invoke(() =>
                     {
