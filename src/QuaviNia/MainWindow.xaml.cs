@@ -45,7 +45,7 @@ namespace QuaviNia
         public static int ReadCard = 0x90;
         public static int ReadDeviceSN = 0x29;
         public static int DeviceTimeSync = 0x20;
-        public static int OldReadCar = 0x55;
+        public static int OldReadCard = 0x55;
         public static int UploadTimeVersion = 0x2D;
         public static int ReadRecordCount = 0x40; //读取记录数
         public int HtVarReceiveDataType { get; set; } = 0x01;
@@ -64,8 +64,8 @@ namespace QuaviNia
 
         List<ReadTagInfo> tagList = new List<ReadTagInfo>();
 
-        private static string _connectionString = "tags.db";
-        public static SQLiteHelper sqlite = new SQLiteHelper(_connectionString);
+        private static string _databasePath = "tags.db";
+        public static SQLiteHelper sqlite = new SQLiteHelper(_databasePath);
 
 
         DeviceView _deviceView;
@@ -100,7 +100,7 @@ namespace QuaviNia
             }
         }
         public string CommandFlag = "";
-        public int flag = 0;
+        public int connectType = 0;
         public bool IsGetRecordCount = false;
         public int RecordCount = 0;
 
@@ -121,7 +121,7 @@ namespace QuaviNia
         /// 串口设备句柄
         /// </summary>
         SComm device = new SComm(new SerialPort(), new MyDataCollection());
-        int mmm = 0;
+        int lastRecordIndex = 0;
         public MainWindow()
         {
             InitializeComponent();
@@ -157,9 +157,9 @@ namespace QuaviNia
 
             // The database moves to %AppData%\PelsaLix\tags.db. The static instance made with
             // the bare file name is replaced just below.
-            _connectionString = System.IO.Path.Combine(dbFolder, "tags.db");
+            _databasePath = System.IO.Path.Combine(dbFolder, "tags.db");
 
-            sqlite = new SQLiteHelper(_connectionString);
+            sqlite = new SQLiteHelper(_databasePath);
 
 
             btnDevice.Background = Brushes.Blue;
@@ -355,7 +355,7 @@ namespace QuaviNia
                     //1代表蓝牙开始设置工作参数
                     await Task.Delay(1000);
                     //读取HT机器工作参数
-                    List<int> writeData = new List<int>() { HEAD, Addr, 0x02, WorkParams, 0 }.checkSum();
+                    List<int> writeData = new List<int>() { HEAD, Addr, 0x02, WorkParams, CheckSum }.checkSum();
                     // Set before sending so the reply is handled by the work-parameters branch of
                     // ParseQueueList.
                     CurrentCmd = WorkParams;
@@ -376,8 +376,8 @@ namespace QuaviNia
                     BluetoothRadioButton.IsEnabled = false;
                     SerialPortRadioButton.IsEnabled = false;
 
-                    // flag 0 tells the reply chain and btnSetTime_Click to use the BLE link.
-                    flag = 0;
+                    // connectType 0 tells the reply chain and btnSetTime_Click to use the BLE link.
+                    connectType = 0;
                 }
             }
             catch (Exception ex)
@@ -431,7 +431,7 @@ namespace QuaviNia
                     if (device.Comm.Open(setting))
                     {
                         //主控方代表配置为串口控制
-                        flag = 1;
+                        connectType = 1;
                         btnConnect.Content = this.FindResource("disconnect").ToString();
                         _deviceView.AddLog(this.FindResource("connectSuccess").ToString());
                         labelStatus.Content = this.FindResource("connectSuccess").ToString();
@@ -442,7 +442,7 @@ namespace QuaviNia
                         BluetoothRadioButton.IsEnabled = false;
                         SerialPortRadioButton.IsEnabled = false;
                         //--------------读取HT机器工作参数--------》
-                        List<int> writeData = new List<int> { HEAD, Addr, 0x02, WorkParams, 0 }.checkSum();
+                        List<int> writeData = new List<int> { HEAD, Addr, 0x02, WorkParams, CheckSum }.checkSum();
                         byte[] cmd = writeData.Select(b => (byte)b).ToArray();
                         Console.WriteLine(String.Format("==========WorkParams-->"));
                         //--------------读取HT机器工作参数--------------------<
@@ -517,9 +517,9 @@ namespace QuaviNia
         }
         private void btnSetTime_Click(object sender, RoutedEventArgs e)
         {
-            // flag 0 means a BLE connection, which uses CTPortHelper. Any other value builds the
-            // same time frame here and writes it to the serial port.
-            if (flag == 0)
+            // connectType 0 means a BLE connection, which uses CTPortHelper. Any other value builds
+            // the same time frame here and writes it to the serial port.
+            if (connectType == 0)
             {
                 CTPortHelper.SetDeviceTime(bleDevice);
             }
@@ -605,7 +605,7 @@ namespace QuaviNia
         /// <returns></returns>
         public async Task<bool> SendCommand(byte[] command)
         {
-            bool resu = false;
+            bool result = false;
             try
             {
                 // The checksum is appended here. Callers that pass a list already run through
@@ -613,7 +613,7 @@ namespace QuaviNia
                 // method.
                 byte[] fullFrame = GetFrameWithChecksum(command);
                 System.Diagnostics.Debug.WriteLine("读取数据 <<< " + WpfBleApp.Utils.Extensions.ToHex(fullFrame) + " / " + System.Text.Encoding.UTF8.GetString(fullFrame));
-                resu = await bleDevice.Write(fullFrame);
+                result = await bleDevice.Write(fullFrame);
 
             }
             catch (Exception)
@@ -621,7 +621,7 @@ namespace QuaviNia
 
             }
 
-            return resu;
+            return result;
         }
 
         Queue<byte> dataQueue = new Queue<byte>();
@@ -691,7 +691,7 @@ namespace QuaviNia
             // Notifications are routed to the record handler for the whole loop, so records are
             // not also fed into the normal queue. The normal handler is put back afterwards.
             bleDevice.CharacteristicValueChanged -= BleDevice_CharacteristicValueChanged;
-            bleDevice.CharacteristicValueChanged += BleDevice_CharacteristicValueRecevied;
+            bleDevice.CharacteristicValueChanged += BleDevice_CharacteristicValueReceived;
             // The count comes from the label text. If that text is not a number, the count stays 0
             // and no records are requested.
             int.TryParse(tblockCount.Text, out RecordCount);
@@ -703,9 +703,9 @@ namespace QuaviNia
                 if (!await SendCommand(BuildCommandPacket((uint)i, 0x01)))
                     break;
                 await _dataReceivedTaskCompletionSource.Task;
-                mmm = i;
+                lastRecordIndex = i;
             }
-            bleDevice.CharacteristicValueChanged -= BleDevice_CharacteristicValueRecevied;
+            bleDevice.CharacteristicValueChanged -= BleDevice_CharacteristicValueReceived;
             bleDevice.CharacteristicValueChanged += BleDevice_CharacteristicValueChanged;
         }
 
@@ -714,7 +714,7 @@ namespace QuaviNia
         /// Chunks are collected on the UI thread until at least 22 bytes are present. The 16 bytes
         /// from offset 5 are then parsed as one record, and the rest of the buffer is dropped.
         /// </summary>
-        private void BleDevice_CharacteristicValueRecevied(GattCharacteristic sender, byte[] args)
+        private void BleDevice_CharacteristicValueReceived(GattCharacteristic sender, byte[] args)
         {
             Debug.WriteLine(args.Length);
             this.Dispatcher.Invoke(() =>
@@ -724,7 +724,7 @@ namespace QuaviNia
                 {
                     byte[] result = new byte[16];
                     Array.Copy(receiveData.ToArray(), 5, result, 0, 16);
-                    _deviceView.AddLog(mmm.ToString());
+                    _deviceView.AddLog(lastRecordIndex.ToString());
                     var tag = ParseScanTagData(result);
                     if (tag != null)
                     {
@@ -951,25 +951,25 @@ namespace QuaviNia
             int msgType = data[0];
             Console.WriteLine(DateTime.Now.ToString() + "==========BufferHexList-->" + WpfBleApp.Utils.Extensions.hexDataToString(data));
             // 0x80 means the device is ready. Older BLE devices get the battery command; newer
-            // ones, and a device on the serial port (flag 1), get the serial-number request.
+            // ones, and a device on the serial port (connectType 1), get the serial-number request.
             if (msgType == 0x80)
             {
                 Console.WriteLine("设备连接准备就绪，读取电量数据");
-                if (flag == 0 && bleDevice.HtVarIsOldDevice)
+                if (connectType == 0 && bleDevice.HtVarIsOldDevice)
                 {
                     await SendCommand(CTPortHelper.GetBatteryLevelCommandFrame);
                 }
                 else
                 {
-                    List<int> sendData = new List<int> { HEAD, Addr, 0x02, ReadDeviceSN, 0 }.checkSum();
-                    if (flag == 0)
+                    List<int> sendData = new List<int> { HEAD, Addr, 0x02, ReadDeviceSN, CheckSum }.checkSum();
+                    if (connectType == 0)
                     {
                         await this.SendCommand(sendData.Select(b => (byte)b).ToArray());
                     }
                     else
                     {
-                        byte[] tempbyte = sendData.Select(b => (byte)b).ToArray();
-                        device.Comm.Write(tempbyte, 0, tempbyte.Length);
+                        byte[] frame = sendData.Select(b => (byte)b).ToArray();
+                        device.Comm.Write(frame, 0, frame.Length);
                     }
                 }
             }
@@ -983,8 +983,8 @@ namespace QuaviNia
 
                 // The level is taken from the second-to-last byte. A reply shorter than 3 bytes
                 // was rejected above.
-                var levelPlacing = data[data.Count - 2];
-                BatteryLevel = levelPlacing * 1.0;
+                var level = data[data.Count - 2];
+                BatteryLevel = level;
                 Console.WriteLine("电量显示了");
 
                 this.Dispatcher.Invoke(() =>
@@ -993,12 +993,12 @@ namespace QuaviNia
                 });
             }
             //接收标签数据，如果数据在一个包里，直接进入上报，否则将数据聚合在一起
-            else if (msgType == OldReadCar || msgType == 0xAA || BufferHexList != null && (BufferHexList[0] == 0x55 || BufferHexList.Last() != 0x0D))
+            else if (msgType == OldReadCard || msgType == 0xAA || BufferHexList != null && (BufferHexList[0] == OldReadCard || BufferHexList.Last() != 0x0D))
             {
 
                 Console.WriteLine("收到主动上报的标签数据");
                 //设备2023年9月的新型号，输出ASCII码
-                if (msgType == OldReadCar && length == 1)
+                if (msgType == OldReadCard && length == 1)
                 {
                     Console.WriteLine("9月新设备");
                     //ASCII
@@ -1094,11 +1094,11 @@ namespace QuaviNia
                         //温度标签
                         var bufferHexDataType = BufferHexList[2];
                         var type = _ParseHexTypeWithData(bufferHexDataType);
-                        var tempStr = "";
+                        var idHex = "";
                         for (var i = 5; i < 10; i++)
                         {
                             var value = BufferHexList[i].ToString("X2");
-                            tempStr += value;
+                            idHex += value;
                         }
                         var country = "";
                         for (var i = 3; i < 5; i++)
@@ -1112,25 +1112,25 @@ namespace QuaviNia
                         // 12-digit decimal number.
                         if (bufferHexDataType == 0x02)
                         {
-                            deviceId = tempStr.ToUpper();
+                            deviceId = idHex.ToUpper();
                             deviceId = type + " " + countryCode + " " + deviceId;
                         }
                         else
                         {
-                            deviceId = $"{WpfBleApp.Utils.Extensions.hexToInt(tempStr):D12}";
+                            deviceId = $"{WpfBleApp.Utils.Extensions.hexToInt(idHex):D12}";
                             deviceId = type + " " + countryCode + " " + deviceId;
                         }
 
                         Console.WriteLine("收到主动上报的标签数据：" + deviceId);
-                        var tempList = BufferHexList.GetRange(10, 2);
-                        var tempStrtt = WpfBleApp.Utils.Extensions.hexDataToString(tempList);
-                        tempStrtt = $"{WpfBleApp.Utils.Extensions.hexToInt(tempStrtt):D2}";
+                        var temperatureBytes = BufferHexList.GetRange(10, 2);
+                        var temperature = WpfBleApp.Utils.Extensions.hexDataToString(temperatureBytes);
+                        temperature = $"{WpfBleApp.Utils.Extensions.hexToInt(temperature):D2}";
                         // The value is in tenths of a degree. Example: bytes 01 6D = 365 gives
                         // "36.5". A raw value of 0 is shown as "--".
-                        tempStrtt = (int.Parse(tempStrtt) * 0.1).ToString("F1", CultureInfo.InvariantCulture);
-                        if (tempStrtt == "0.0")
+                        temperature = (int.Parse(temperature) * 0.1).ToString("F1", CultureInfo.InvariantCulture);
+                        if (temperature == "0.0")
                         {
-                            tempStrtt = "--";
+                            temperature = "--";
                         }
 
                         // 确保deviceId不是null
@@ -1148,7 +1148,7 @@ namespace QuaviNia
                         var tag = new ReadTagInfo
                         {
                             TagType = type,
-                            Temperature = tempStrtt,
+                            Temperature = temperature,
                             Time = formattedDate,
                             Id = deviceId,
                         };
@@ -1173,9 +1173,9 @@ namespace QuaviNia
                 else
                 {
                     // Marks that an old-style ASCII report is in progress. The CurrentCmd ==
-                    // OldReadCar branch below then appends the following chunks until a CR or LF
+                    // OldReadCard branch below then appends the following chunks until a CR or LF
                     // arrives.
-                    this.CurrentCmd = OldReadCar;
+                    this.CurrentCmd = OldReadCard;
                     BufferASCIIList = new List<int>();
                     BufferASCIIList.AddRange(data);
                     if (BufferASCIIList[BufferASCIIList.Count - 1] == 0x0D || BufferASCIIList[BufferASCIIList.Count - 1] == 0x0A)
@@ -1290,12 +1290,12 @@ namespace QuaviNia
             else if (msgType == 0x33)
             {
                 //去获取时间
-                string willple = "";
+                string timeText = "";
                 foreach (var item in data)
                 {
                     try
                     {
-                        willple += Encoding.UTF8.GetString(new byte[] { (byte)item });
+                        timeText += Encoding.UTF8.GetString(new byte[] { (byte)item });
                     }
                     catch (Exception e)
                     {
@@ -1305,7 +1305,7 @@ namespace QuaviNia
                 string last = Encoding.UTF8.GetString(new byte[] { (byte)data[0], (byte)data[1] });
             }
             //处理最新版本上报时间版本
-            else if (msgType == 0x2d)
+            else if (msgType == UploadTimeVersion)
             {
 
                 if (BufferASCIIList == null)
@@ -1338,7 +1338,7 @@ namespace QuaviNia
                     Console.WriteLine("继续接收");
                 }
             }
-            else if (this.CurrentCmd == OldReadCar && BufferASCIIList != null)
+            else if (this.CurrentCmd == OldReadCard && BufferASCIIList != null)
             {
                 BufferASCIIList.AddRange(data);
                 if (data.Last() == 0x0D || data.Last() == 0x0A)
@@ -1547,9 +1547,9 @@ namespace QuaviNia
             string[] tagList = tag.Split(',');
             if (tagList.Length > 4)
             {
-                string timestmap = tagList[3];
+                string timestampHex = tagList[3];
                 // Field 3 is hex. For example, "65000000" is 0x65000000 seconds since 1970 UTC.
-                long timestamp = Convert.ToInt64(timestmap, 16);
+                long timestamp = Convert.ToInt64(timestampHex, 16);
                 // 将时间戳转为DateTime对象
                 DateTime utcTime = DateTimeOffset.FromUnixTimeSeconds(timestamp).UtcDateTime;
 
@@ -1613,17 +1613,17 @@ namespace QuaviNia
                 });
                 this.CurrentCmd = ReadRecordCount;
 
-                List<int> sendData = new List<int> { HEAD, Addr, 0x02, ReadRecordCount, 0 }.checkSum();
-                // flag 0 means the BLE link and flag 1 means the serial port. Each reply goes back
-                // over the link the request came in on.
-                if (flag == 0)
+                List<int> sendData = new List<int> { HEAD, Addr, 0x02, ReadRecordCount, CheckSum }.checkSum();
+                // connectType 0 means the BLE link and connectType 1 means the serial port. Each reply
+                // goes back over the link the request came in on.
+                if (connectType == 0)
                 {
                     await this.SendCommand(sendData.Select(b => (byte)b).ToArray());
                 }
                 else
                 {
-                    byte[] tempbyte = sendData.Select(b => (byte)b).ToArray();
-                    device.Comm.Write(tempbyte, 0, tempbyte.Length);
+                    byte[] frame = sendData.Select(b => (byte)b).ToArray();
+                    device.Comm.Write(frame, 0, frame.Length);
                 }
 
                 Console.WriteLine(String.Format("发送命令ReadRecordCount：{0}", ReadRecordCount));
@@ -1655,17 +1655,17 @@ namespace QuaviNia
 
                 Console.WriteLine("设备连接准备就绪，读取电量数据");
 
-                List<int> sendData = new List<int> { HEAD, Addr, 0x02, Battery, 0 }.checkSum();
+                List<int> sendData = new List<int> { HEAD, Addr, 0x02, Battery, CheckSum }.checkSum();
                 this.CurrentCmd = Battery;
 
-                if (flag == 0)
+                if (connectType == 0)
                 {
                     await this.SendCommand(sendData.Select(b => (byte)b).ToArray());
                 }
                 else
                 {
-                    byte[] tempbyte = sendData.Select(b => (byte)b).ToArray();
-                    device.Comm.Write(tempbyte, 0, tempbyte.Length);
+                    byte[] frame = sendData.Select(b => (byte)b).ToArray();
+                    device.Comm.Write(frame, 0, frame.Length);
                 }
 
 
@@ -1681,8 +1681,8 @@ namespace QuaviNia
                 }
 
 
-                var levelPlacing = data[data.Count - 2];
-                BatteryLevel = levelPlacing * 1.0;
+                var level = data[data.Count - 2];
+                BatteryLevel = level;
                 Console.WriteLine("电量显示了");
 
                 this.Dispatcher.Invoke(() =>
@@ -1691,17 +1691,17 @@ namespace QuaviNia
                 });
 
                 Console.WriteLine("已经读取到电量数据，开始读取设备ID");
-                List<int> sendData = new List<int> { HEAD, Addr, 0x02, ReadDeviceSN, 0 }.checkSum();
+                List<int> sendData = new List<int> { HEAD, Addr, 0x02, ReadDeviceSN, CheckSum }.checkSum();
                 this.CurrentCmd = ReadDeviceSN;
 
-                if (flag == 0)
+                if (connectType == 0)
                 {
                     await this.SendCommand(sendData.Select(b => (byte)b).ToArray());
                 }
                 else
                 {
-                    byte[] tempbyte = sendData.Select(b => (byte)b).ToArray();
-                    device.Comm.Write(tempbyte, 0, tempbyte.Length);
+                    byte[] frame = sendData.Select(b => (byte)b).ToArray();
+                    device.Comm.Write(frame, 0, frame.Length);
                 }
 
                 await Task.Delay(300);
@@ -1869,14 +1869,14 @@ namespace QuaviNia
                     throw;
                 }
                 // 组合标签文本字节数组
-                byte[] combinedtagText = new byte[tagText1.Length + tagText2.Length];
-                Array.Copy(tagText1, 0, combinedtagText, 0, tagText1.Length);
-                Array.Copy(tagText2, 0, combinedtagText, tagText1.Length, tagText2.Length);
+                byte[] combinedTagText = new byte[tagText1.Length + tagText2.Length];
+                Array.Copy(tagText1, 0, combinedTagText, 0, tagText1.Length);
+                Array.Copy(tagText2, 0, combinedTagText, tagText1.Length, tagText2.Length);
 
                 // 合并成最终数据
-                byte[] mergeInfoData = new byte[tagId.Length + combinedtagText.Length];
+                byte[] mergeInfoData = new byte[tagId.Length + combinedTagText.Length];
                 Array.Copy(tagId, 0, mergeInfoData, 0, tagId.Length);
-                Array.Copy(combinedtagText, 0, mergeInfoData, tagId.Length, combinedtagText.Length);
+                Array.Copy(combinedTagText, 0, mergeInfoData, tagId.Length, combinedTagText.Length);
 
                 // 构建数据帧，并拼接合并后的数据
                 byte[] commandFrame = new byte[33];
