@@ -59,7 +59,7 @@ namespace QuaviNia
         /// <param name="serialPort"></param>
         public static string SetDeviceTime(SerialPortHelper serialPort)
         {
-            string version = "";
+            string result = "";
             try
             {
                 byte head = 0x0A; // 帧头
@@ -87,13 +87,13 @@ namespace QuaviNia
                 Array.Copy(timeData, 0, commandFrame, 4, timeData.Length);
 
                 byte[] fullFrame = GetFrameWithChecksum(commandFrame);
-                byte[] result = serialPort.Send(fullFrame, fullFrame.Length);
+                serialPort.Send(fullFrame, fullFrame.Length);
             }
             catch (Exception)
             {
                 throw;
             }
-            return version;
+            return result;
         }
         /// <summary>
         /// 获取设备固件版本
@@ -105,7 +105,7 @@ namespace QuaviNia
             string version = "";
             try
             {
-                byte[] fullFrame = GetFrameWithChecksum(VersioncommandFrame);
+                byte[] fullFrame = GetFrameWithChecksum(VersionCommandFrame);
                 // The expected reply length doubles as validation; any other length leaves the
                 // version empty rather than throwing.
                 byte[] result = serialPort.Send(fullFrame, 7);
@@ -124,8 +124,8 @@ namespace QuaviNia
             return version;
         }
 
-        private byte[] ResetcommandFrame = { 0x0A, 0xFF, 0x02, 0x21 };
-        public static byte[] VersioncommandFrame = { 0x0A, 0xFF, 0x02, 0x22 };
+        private byte[] ResetCommandFrame = { 0x0A, 0xFF, 0x02, 0x21 };
+        public static byte[] VersionCommandFrame = { 0x0A, 0xFF, 0x02, 0x22 };
         public static byte[] TimeCommandFrame = { 0x0A, 0xFF, 0x08, 0x20, 0x20 };
         /// <summary>
         /// 获取电池电量
@@ -158,7 +158,7 @@ namespace QuaviNia
         /// <returns></returns>
         public static string GetRecordCount(SerialPortHelper serialPort)
         {
-            string result1 = "";
+            string count = "";
             try
             {
                 byte[] fullFrame = GetFrameWithChecksum(GetRecordCountCommandFrame);
@@ -169,14 +169,14 @@ namespace QuaviNia
                     Array.Copy(result, 4, resultValues, 0, 4);
                     // Bytes 4..7 hold the count most significant first, e.g. 00 00 01 2C gives
                     // 300.
-                    result1 = ConvertBytesToIntBigEndian(resultValues).ToString();
+                    count = ConvertBytesToIntBigEndian(resultValues).ToString();
                 }
             }
             catch (Exception)
             {
                 throw;
             }
-            return result1;
+            return count;
         }
         /// <summary>
         /// 清除设备记录数量
@@ -190,7 +190,7 @@ namespace QuaviNia
             {
                 byte[] fullFrame = GetFrameWithChecksum(ClearCommandFrame);
                 // Zero expected bytes: the clear command is sent without reading a reply.
-                byte[] result1 = serialPort.Send(fullFrame, 0);
+                serialPort.Send(fullFrame, 0);
             }
             catch (Exception)
             {
@@ -213,11 +213,9 @@ namespace QuaviNia
                 //检查响应是否有效
                 if (result.Length == 25)
                 {
-                    string type = parseHexTypeWithData(result[2]);
-                    
-                    var reuslt1 = new byte[20];
-                    Array.Copy(result, 5, reuslt1, 0, 20);
-                    string hexString = BitConverter.ToString(reuslt1).Replace("-", "").ToLower();
+                    var tagBytes = new byte[20];
+                    Array.Copy(result, 5, tagBytes, 0, 20);
+                    string hexString = BitConverter.ToString(tagBytes).Replace("-", "").ToLower();
                     readTagInfo = GetTagID(hexString);
                 }
             }
@@ -250,34 +248,6 @@ namespace QuaviNia
             return (bytes[0] << 24) | (bytes[1] << 16) | (bytes[2] << 8) | bytes[3];
         }
         /// <summary>
-        /// 解析16进制数据类型
-        /// </summary>
-        /// <param name="hexString"></param>
-        /// <returns></returns>
-        private static string parseHexTypeWithData(byte type)
-        {
-            var typeHex = "none";
-            switch (type)
-            {
-                case 0x00:
-                    typeHex = "FDXB";
-                    break;
-                case 0x01:
-                    typeHex = "HDX";
-                    break;
-                case 0x02:
-                    typeHex = "FDXA";
-                    break;
-                case 0x06:
-                    typeHex = "Fever Check";
-                    break;
-                default:
-                    break;
-            }
-
-            return typeHex;
-        }
-        /// <summary>
         /// 解析从数字数组方法中获取温度数据
         /// </summary>
         /// <param name="hexString"></param>
@@ -285,13 +255,11 @@ namespace QuaviNia
         public static ReadTagInfo GetTagID(string hexString)
         {
             ReadTagInfo readTagInfo = new ReadTagInfo();
-            string[] tagInfo = new string[3];
             // 将传入的十六进制字符串转换为十进制数字数组
             List<int> decimalArray = HexStringToDecimalArray(hexString);
 
-            tagInfo[0] = ParseHexTypeWithData(decimalArray[2]);
-            Debug.WriteLine("type is: " + ParseHexTypeWithData(decimalArray[2]));
-            readTagInfo.TagType = tagInfo[0];
+            readTagInfo.TagType = ParseHexTypeWithData(decimalArray[2]);
+            Debug.WriteLine("type is: " + readTagInfo.TagType);
 
             string countryHex = "";
             // Bytes 3..4 are the big-endian country code, padded to three digits, e.g. 0x0384
@@ -301,11 +269,10 @@ namespace QuaviNia
                 string hex = decimalArray[i].ToString("x2");
                 countryHex += hex;
             }
-            int countryLong = Convert.ToInt32(countryHex, 16);
-            string countryCode = countryLong.ToString().PadLeft(3, '0');
+            int country = Convert.ToInt32(countryHex, 16);
+            string countryCode = country.ToString().PadLeft(3, '0');
             Debug.WriteLine("countryCode is: " + countryCode);
-            tagInfo[1] = countryCode.ToString();
-            readTagInfo.CountryCode = tagInfo[1];
+            readTagInfo.CountryCode = countryCode;
 
             string idHex = "";
             // Bytes 5..9 form a 40-bit big-endian ID, padded to ten digits; it fits a long.
@@ -316,9 +283,8 @@ namespace QuaviNia
             }
             long idLong = Convert.ToInt64(idHex, 16);
             var id = idLong.ToString().PadLeft(10, '0');
-            Debug.WriteLine("deviceId is: " + countryLong.ToString() + id);
-            tagInfo[2] = id.ToString();
-            readTagInfo.Id = tagInfo[2];
+            Debug.WriteLine("deviceId is: " + country.ToString() + id);
+            readTagInfo.Id = id;
 
             #region 温度
             string temperatureHex = "";
@@ -328,8 +294,8 @@ namespace QuaviNia
                 temperatureHex += hex;
             }
             // The raw two-byte value is kept unscaled as the temperature text.
-            int temperatureLong = Convert.ToInt32(temperatureHex, 16);
-            readTagInfo.Temperature = temperatureLong.ToString();
+            int temperature = Convert.ToInt32(temperatureHex, 16);
+            readTagInfo.Temperature = temperature.ToString();
             #endregion
 
             #region 时间
@@ -341,8 +307,8 @@ namespace QuaviNia
             }
             long timestamp = Convert.ToInt64(timeHex, 16);
             // The DateTime of a UTC offset, so the displayed time is UTC, not local.
-            DateTime localdatetime = DateTimeOffset.FromUnixTimeSeconds(timestamp).DateTime;
-            readTagInfo.Time = localdatetime.ToString("yyyy-MM-dd HH:mm:ss");
+            DateTime dateTime = DateTimeOffset.FromUnixTimeSeconds(timestamp).DateTime;
+            readTagInfo.Time = dateTime.ToString("yyyy-MM-dd HH:mm:ss");
             #endregion
             return readTagInfo;
         }
@@ -426,7 +392,6 @@ namespace QuaviNia
             return result;
         }
 
-        #region 新模块修改
         /// <summary>
         /// Adds the checksum and writes the frame; true when the write succeeded, false when it
         /// failed or threw.
@@ -480,34 +445,34 @@ namespace QuaviNia
 
         public static string GetRecordCount(byte[] result)
         {
-            string result1 = "";
+            string count = "";
             try
             {
                 if (result.Length == 9)
                 {
                     byte[] resultValues = new byte[4];
                     Array.Copy(result, 4, resultValues, 0, 4);
-                    result1 = ConvertBytesToIntBigEndian(resultValues).ToString();
+                    count = ConvertBytesToIntBigEndian(resultValues).ToString();
                 }
             }
             catch (Exception)
             {
                 throw;
             }
-            return result1;
+            return count;
         }
 
         public static string GetDeviceId(byte[] result)
         {
-            string result1 = "";
+            string deviceId = "";
             if (result.Length == 9)
             {
                 byte[] resultValues = new byte[4];
                 Array.Copy(result, 4, resultValues, 0, 4);
                 // Bytes 4..7 hold the serial number most significant first, shown as ten digits.
-                result1 = ((uint)ConvertBytesToIntBigEndian(resultValues)).ToString("D10");
+                deviceId = ((uint)ConvertBytesToIntBigEndian(resultValues)).ToString("D10");
             }
-            return result1;
+            return deviceId;
         }
 
         public static ReadTagInfo GetCardId(byte[] result)
@@ -518,11 +483,7 @@ namespace QuaviNia
                 //检查响应是否有效
                 if (result.Length == 20)
                 {
-                    string type = parseHexTypeWithData(result[2]);
-
-                    var reuslt1 = new byte[20];
-                    Array.Copy(result, 0, reuslt1, 0, 20);
-                    string hexString = BitConverter.ToString(reuslt1).Replace("-", "").ToLower();
+                    string hexString = BitConverter.ToString(result).Replace("-", "").ToLower();
                     readTagInfo = GetTagID(hexString);
                 }
             }
@@ -536,10 +497,9 @@ namespace QuaviNia
         /// <summary>
         /// 设置设备时间
         /// </summary>
-        /// <param name="serialPort"></param>
-        public static async void SetDeviceTime(BleDevice serialPort)
+        /// <param name="ble"></param>
+        public static async void SetDeviceTime(BleDevice ble)
         {
-            string version = "";
             try
             {
                 byte head = 0x0A; // 帧头
@@ -565,7 +525,7 @@ namespace QuaviNia
                 Array.Copy(timeData, 0, commandFrame, 4, timeData.Length);
 
                 byte[] fullFrame = GetFrameWithChecksum(commandFrame);
-                await serialPort.Write(fullFrame);
+                await ble.Write(fullFrame);
             }
             catch (Exception)
             {
@@ -586,23 +546,22 @@ namespace QuaviNia
                 byte len = 26; // LEN
                 byte cmd = 81; // CMD
 
-                // 创建命令帧字节数组
-                byte[] commandFrame = new byte[7];
-                // 处理7字节数据
+                // 标签号码的7字节数据
+                byte[] tagId = new byte[7];
                 try
                 {
                     // TagId's first three digits are the country code sent in two bytes, the rest
                     // a number sent as five big-endian bytes; a parse failure is logged and thrown
                     // on, so no frame is sent.
                     string tagIdFirstThree = settingTagsDisplay.TagId.Substring(0, 3);
-                    int Id3 = int.Parse(tagIdFirstThree);
-                    commandFrame[0] = (byte)(Id3 >> 8);
-                    commandFrame[1] = (byte)(Id3);
+                    int countryCode = int.Parse(tagIdFirstThree);
+                    tagId[0] = (byte)(countryCode >> 8);
+                    tagId[1] = (byte)(countryCode);
                     string tagIdLast = settingTagsDisplay.TagId.Substring(3);
                     var tagIdLong = long.Parse(tagIdLast);
                     for (int i = 0; i < 5; i++)
                     {
-                        commandFrame[6 - i] = (byte)(tagIdLong & 0xFF);
+                        tagId[6 - i] = (byte)(tagIdLong & 0xFF);
                         tagIdLong >>= 8;
                     }
                 }
@@ -621,22 +580,22 @@ namespace QuaviNia
                 Array.Copy(tagText1, 0, messageData, 0, tagText1.Length);
                 Array.Copy(tagText2, 0, messageData, tagText1.Length, tagText2.Length);
 
-                byte[] tempData = new byte[commandFrame.Length + messageData.Length];
-                Array.Copy(commandFrame, 0, tempData, 0, commandFrame.Length);
-                Array.Copy(messageData, 0, tempData, commandFrame.Length, messageData.Length);
+                byte[] tempData = new byte[tagId.Length + messageData.Length];
+                Array.Copy(tagId, 0, tempData, 0, tagId.Length);
+                Array.Copy(messageData, 0, tempData, tagId.Length, messageData.Length);
 
                 // 28 bytes before the checksum; the length byte 26 counts the command, 24 data
                 // bytes and checksum.
-                byte[] allDates = new byte[28];
-                allDates[0] = head;
-                allDates[1] = addr;
-                allDates[2] = len;
-                allDates[3] = cmd;
+                byte[] commandFrame = new byte[28];
+                commandFrame[0] = head;
+                commandFrame[1] = addr;
+                commandFrame[2] = len;
+                commandFrame[3] = cmd;
                 // 将标签数据复制到命令帧中
-                Array.Copy(tempData, 0, allDates, 4, tempData.Length);
+                Array.Copy(tempData, 0, commandFrame, 4, tempData.Length);
 
-                byte[] fullFrame = GetFrameWithChecksum(allDates);
-                byte[] result = serialPort.Send(fullFrame, fullFrame.Length);
+                byte[] fullFrame = GetFrameWithChecksum(commandFrame);
+                serialPort.Send(fullFrame, fullFrame.Length);
             }
             catch (Exception)
             {
@@ -666,13 +625,13 @@ namespace QuaviNia
             try
             {
                 byte[] fullFrame = GetFrameWithChecksum(GetSettingRecordCMD);
-                byte[] result1 = serialPort.Send(fullFrame, 6);
+                byte[] reply = serialPort.Send(fullFrame, 6);
                 //检查响应是否有效
-                if (result1.Length == 6)
+                if (reply.Length == 6)
                 {
                     // Byte 4 of the six-byte reply is the count, so it ranges 0..255; "0" is
                     // returned on a bad length.
-                    result = result1[4].ToString();
+                    result = reply[4].ToString();
                 }
             }
             catch (Exception)
@@ -692,7 +651,7 @@ namespace QuaviNia
             try
             {
                 byte[] fullFrame = GetFrameWithChecksum(ClearCacheCommandFrame);
-                byte[] result1 = serialPort.Send(fullFrame, 6);
+                serialPort.Send(fullFrame, 6);
             }
             catch (Exception)
             {
@@ -700,9 +659,5 @@ namespace QuaviNia
             }
             return result;
         }
-
-
-
-        #endregion
     }
 }
