@@ -23,10 +23,10 @@ namespace QuaviNia
         // 添加日志
         public void AddLog(string log)
         {
-            string ss = LogTextBox.Text;
+            string text = LogTextBox.Text;
             // New entries are prepended, so the newest reading is always the top line.
             // ScrollToHome keeps that top line in view.
-            LogTextBox.Text = $"{log}\n" + ss;
+            LogTextBox.Text = $"{log}\n" + text;
             LogTextBox.ScrollToHome(); // 显示最新的数据
         }
         
@@ -34,18 +34,18 @@ namespace QuaviNia
         // 添加日志
         public void AddLog(ReadTagInfo tag)
         {
-            string ss = LogTextBox.Text;
+            string text = LogTextBox.Text;
 
             // The lookup only finds Ids inserted before this call. If AddTag runs first for the
             // same tag, its own insert would make this line flag it as repeated.
             if (MainWindow.sqlite.DoesTagIdExist(tag.Id))
             {
-                string ss2 = this.FindResource("Repeated").ToString();
-                LogTextBox.Text = $"{tag.Id} {tag.Temperature} {tag.Time} {ss2}\n" + ss;
+                string repeated = this.FindResource("Repeated").ToString();
+                LogTextBox.Text = $"{tag.Id} {tag.Temperature} {tag.Time} {repeated}\n" + text;
             }
             else
             {
-                LogTextBox.Text = $"{tag.Id} {tag.Temperature} {tag.Time}\n" + ss;
+                LogTextBox.Text = $"{tag.Id} {tag.Temperature} {tag.Time}\n" + text;
             }
 
             LogTextBox.ScrollToHome(); // 显示最新的数据
@@ -97,8 +97,8 @@ namespace QuaviNia
         {
             string selectedFileType = GetSelectedFileType(); // 获取选中的文件类型
 
-            string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            string softwareFolder = System.IO.Path.Combine(localAppData, "PelsaLix");
+            string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            string softwareFolder = System.IO.Path.Combine(appData, "PelsaLix");
             string recordFolder = System.IO.Path.Combine(softwareFolder, "Record");
 
             if (!Directory.Exists(recordFolder))
@@ -164,9 +164,8 @@ namespace QuaviNia
         {
             // ApplicationData is the roaming profile folder. The Record subfolder is created on
             // demand, so callers can write into the returned path directly.
-            string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            string softwareFolder = Path.Combine(localAppData, "PelsaLix");
-            string partFolder = AppDomain.CurrentDomain.BaseDirectory; 
+            string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            string softwareFolder = Path.Combine(appData, "PelsaLix");
 
             string recordFolder = Path.Combine(softwareFolder, "Record");
 
@@ -280,7 +279,7 @@ namespace QuaviNia
             {
                 btnSave.Content = languageData.save;
                 btnExport.Content = languageData.export;
-                labelfiletype.Text = languageData.chooseFileType;
+                labelFileType.Text = languageData.chooseFileType;
                 btnClear.Content = languageData.clear;
             }
         }
