@@ -63,16 +63,16 @@ namespace QuaviNia
             //如果路径不存在，则返回
             if (!Directory.Exists(path)) return;
             //遍历文件夹并加载语言包清单
-            foreach (string _filename in Directory.GetFiles(path))
+            foreach (string fileName in Directory.GetFiles(path))
             {
                 try
                 {
                     // The comparison is case-sensitive, so a file ending in ".XML" is not listed.
-                    if (Path.GetExtension(_filename) == ".xml")   //如果是XML文件
+                    if (Path.GetExtension(fileName) == ".xml")   //如果是XML文件
                     {
                         // A pack must be a LanguagePack element under the document root; any other
                         // XML file is skipped.
-                        XElement xmlRoot = XDocument.Load(_filename).Root.Element("LanguagePack");
+                        XElement xmlRoot = XDocument.Load(fileName).Root.Element("LanguagePack");
                         if(xmlRoot != null)
                         {
                             // A missing Type attribute throws here and the file is skipped by the
@@ -80,7 +80,7 @@ namespace QuaviNia
                             string strLangType = xmlRoot.Attribute("Type").Value;
                             // Add throws on a duplicate Type, so when two files declare the same
                             // type only the first one found is kept.
-                            if(strLangType != null) langTypeList.Add(strLangType, _filename);
+                            if(strLangType != null) langTypeList.Add(strLangType, fileName);
                         }
                     }
                 }

@@ -1828,8 +1828,8 @@ namespace QuaviNia
         {
             List<int> data = new List<int> { HEAD, Addr, 0x02, Version, CheckSum }.checkSum();
             CurrentCmd = Version;
-            byte[] result = data.Select(b => (byte)b).ToArray();
-            device.Comm.Write(result, 0, result.Length);
+            byte[] frame = data.Select(b => (byte)b).ToArray();
+            device.Comm.Write(frame, 0, frame.Length);
         }
         public void SetTagDisplay(BraveRix.Model.SettingTagsDisplay settingTagsDisplay)
         {

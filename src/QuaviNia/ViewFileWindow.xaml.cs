@@ -89,8 +89,6 @@ namespace QuaviNia
                     return dataList;
                 // 获取行数
                 int rowCount = worksheet.Dimension.Rows;
-                // 获取列数
-                int colCount = worksheet.Dimension.Columns;
 
                 // 从第一行开始读取数据
                 for (int row = 1; row <= rowCount; row++)
