@@ -31,8 +31,8 @@ namespace WpfBleApp.Ble
         public event TypedEventHandler<BleDevice, bool> ConnectionStateChanged;
 
         /// <summary>
-        /// True when the device was joined through readCharacters/writeCharacters, false through
-        /// the V5 pair.
+        /// True when the device was joined through readCharacteristics/writeCharacteristics, false
+        /// through the V5 pair.
         /// </summary>
         public bool HtVarIsOldDevice { get; private set; }
 
@@ -69,10 +69,10 @@ namespace WpfBleApp.Ble
             }
             int index = uuids.SERVICE.IndexOf(service.Uuid.ToString());
             var characteristics = (await service.GetCharacteristicsAsync(BluetoothCacheMode.Uncached)).Characteristics;
-            _readCharacteristic = characteristics.FirstOrDefault(c => Uuids.readCharactersV5.Contains(c.Uuid.ToString()));
+            _readCharacteristic = characteristics.FirstOrDefault(c => Uuids.readCharacteristicsV5.Contains(c.Uuid.ToString()));
             HtVarIsOldDevice = _readCharacteristic == null;
-            string write = HtVarIsOldDevice ? Uuids.writeCharacters[index] : Uuids.writeCharactersV5[0];
-            _readCharacteristic = _readCharacteristic ?? characteristics.First(c => c.Uuid.ToString() == Uuids.readCharacters[index]);
+            string write = HtVarIsOldDevice ? Uuids.writeCharacteristics[index] : Uuids.writeCharacteristicsV5[0];
+            _readCharacteristic = _readCharacteristic ?? characteristics.First(c => c.Uuid.ToString() == Uuids.readCharacteristics[index]);
             _writeCharacteristic = characteristics.First(c => c.Uuid.ToString() == write);
 
             _readCharacteristic.ValueChanged += ReadCharacteristic_ValueChanged;
