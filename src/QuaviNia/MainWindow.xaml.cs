@@ -1614,8 +1614,8 @@ namespace QuaviNia
                 this.CurrentCmd = ReadRecordCount;
 
                 List<int> sendData = new List<int> { HEAD, Addr, 0x02, ReadRecordCount, CheckSum }.checkSum();
-                // connectType 0 means the BLE link and connectType 1 means the serial port. Each reply
-                // goes back over the link the request came in on.
+                // connectType 0 means the BLE link and connectType 1 means the serial port. Each
+                // reply goes back over the link the request came in on.
                 if (connectType == 0)
                 {
                     await this.SendCommand(sendData.Select(b => (byte)b).ToArray());
